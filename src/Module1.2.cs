@@ -7,7 +7,7 @@ using System.Security;
 using System.Threading;
 using CrtImplementationDetails;
 
-internal unsafe partial class Module1
+internal unsafe partial class NativeMethods
 {
     /// <summary>
     /// Safe wide-string copy. cbDest is in bytes and is halved to a character count, so 10 bytes
@@ -787,5 +787,162 @@ internal unsafe partial class Module1
         // through this module to a callable function pointer.
         IntPtr functionPointer = GetThisModuleHandle().ResolveMethodHandle((int)(void*)methodToken).GetFunctionPointer();
         return (delegate*<void*>)functionPointer.ToPointer();
+    }
+    internal const int STRSAFE_E_INSUFFICIENT_BUFFER = -2147024774; // 0x8007007A
+
+    /// <summary>
+    /// Module start-up state. ModuleRefCount counts the loads that have not been undone.
+    /// </summary>
+    internal static int ModuleRefCount;
+    internal static bool AppDomainInitialized;
+    internal static bool NativeInitialized;
+    internal static bool OwnsNativeStartup;
+    internal static bool StartupComplete;
+    internal static uint __scrt_native_dllmain_reason;
+    internal static __scrt_native_startup_state __scrt_current_native_startup_state;
+
+    /// <summary>
+    /// The managed exit list; like the appdomain list, its pointers are kept encoded.
+    /// </summary>
+    internal static delegate*<void>* ManagedExitListBegin;
+    internal static delegate*<void>* ManagedExitListEnd;
+    internal static ulong ManagedExitListSize;
+
+    internal enum __scrt_native_startup_state
+    {
+        uninitialized
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsInitialAppDomain()
+    {
+        return AppDomain.CurrentDomain.Id == 1;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsDefaultDomain()
+    {
+        return AppDomain.CurrentDomain.IsDefaultAppDomain();
+    }
+
+    internal static void InitializeDefaultAppDomain()
+    {
+        NativeInitialized = true;
+    }
+
+    /// <summary>
+    /// Each step first leaves the message that reports its failure, then runs.
+    /// </summary>
+    internal static unsafe void InitializeModule(LanguageSupport* This)
+    {
+        if (ShouldRunNativeInit())
+        {
+            OnAppDomainInitFailed(This);
+            AppDomainInitialized = true;
+        }
+        OnUnloadRegistrationFailed(This);
+        UnloadPending = 1;
+        StartupComplete = true;
+    }
+
+    internal static unsafe void UninitializeModule()
+    {
+        ExitNativeModule(null);
+        StartupComplete = false;
+    }
+
+    internal static void _app_exit_callback()
+    {
+        RunExitList(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
+    }
+
+    internal static void _exit_callback()
+    {
+        RunExitList(ref ManagedExitListBegin, ref ManagedExitListEnd);
+    }
+
+    /// <summary>
+    /// Calls the list's entries from the last added to the first, then frees the list.
+    /// </summary>
+    private static unsafe void RunExitList(ref delegate*<void>* pBegin, ref delegate*<void>* pEnd)
+    {
+        if (pBegin == null)
+        {
+            return;
+        }
+        delegate*<void>* begin = (delegate*<void>*)DecodePointer(pBegin);
+        delegate*<void>* end = (delegate*<void>*)DecodePointer(pEnd);
+        while (--end >= begin)
+        {
+            ((delegate*<void>)DecodePointer(*end))();
+        }
+        Marshal.FreeHGlobal((IntPtr)begin);
+        pBegin = null;
+        pEnd = null;
+    }
+
+    [SecurityCritical]
+    internal static unsafe void StoreContextValue(object value)
+    {
+        ContextHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+    }
+
+    [SecurityCritical]
+    internal static unsafe object GetContextObject()
+    {
+        return (ContextHandle != null) ? GCHandle.FromIntPtr(new IntPtr(ContextHandle)).Target : null;
+    }
+
+    [SecurityCritical]
+    internal static unsafe void ReleaseContextValue()
+    {
+        if (ContextHandle != null)
+        {
+            GCHandle.FromIntPtr(new IntPtr(ContextHandle)).Free();
+            ContextHandle = null;
+        }
+    }
+
+    /// <summary>
+    /// Destroys count elements of size bytes each, from the last to the first.
+    /// </summary>
+    internal static unsafe void __ehvec_dtor(void* ptr, ulong size, ulong count, delegate*<void*, void> destructor)
+    {
+        byte* p = (byte*)ptr + size * count;
+        while (count-- > 0)
+        {
+            p -= size;
+            destructor(p);
+        }
+    }
+
+    /// <summary>
+    /// Copies at most cchDest-1 characters and always terminates the copy; returns
+    /// STRSAFE_E_INSUFFICIENT_BUFFER when the source had to be truncated.
+    /// </summary>
+    internal static unsafe int StringCopyWorker(char* pszDest, ulong cchDest, long pcchNewDestLength, char* pszSrc, ulong cchToCopy)
+    {
+        ulong n = 0;
+        while (n < cchDest - 1 && n < cchToCopy && pszSrc[n] != '\0')
+        {
+            pszDest[n] = pszSrc[n];
+            n++;
+        }
+        pszDest[n] = '\0';
+        if (pcchNewDestLength != 0)
+        {
+            *(ulong*)pcchNewDestLength = n;
+        }
+        return (n < cchToCopy && pszSrc[n] != '\0') ? STRSAFE_E_INSUFFICIENT_BUFFER : 0;
+    }
+
+    internal static unsafe void DestroyDesktopDataHandle(msclr.DesktopDataHandle* _This)
+    {
+        FreeDesktopDataHandle((DesktopDataHandleRef*)_This);
+    }
+
+    internal static unsafe void DestroyWindowDataHandle(msclr.WindowDataHandle* _This)
+    {
+        FreeWindowDataHandle((WindowDataHandleRef*)_This);
     }
 }

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Security;
 using CrtImplementationDetails;
 
-internal unsafe partial class Module1
+internal unsafe partial class NativeMethods
 {
     /// <summary>
     /// Set to 1 by the first OnProcessExit that acts, through Interlocked.Exchange, so exit cleanup

@@ -22,11 +22,13 @@ namespace Interop
         public readonly List<string> m_strPerMonWallpaper = new List<string>();
 
         /// <summary>
-        /// The window list is created before zero() because zero() clears it.
+        /// The window list is created before zero() because zero() clears it; the display list is
+        /// created with it.
         /// </summary>
         public DesktopData()
         {
             this.m_WindowDataVec = new WindowDataList();
+            this.m_DisplayDataList = new DisplayDataList();
             zero();
         }
 
@@ -50,8 +52,6 @@ namespace Interop
                 m_hDesktop.ToString("x"), this.strDesktopName, this.strWallpaper, this.dwWallpaperMode,
                 this.m_bPerMonWallpaper);
 
-            // m_DisplayDataList is not created by the constructor, so this throws if it was never
-            // assigned.
             this.m_DisplayDataList.dump();
 
             this.m_WindowDataVec.dump();

@@ -18,13 +18,115 @@ namespace Interop
         {
         }
 
+        /// <summary>
+        /// Builds the live list: each desktop with its wallpapers, displays and grids, the current
+        /// and default desktop, and unless bDesktopsOnly, the top-level windows in z-order.
+        /// </summary>
+        public unsafe DesktopDataList([MarshalAs(UnmanagedType.U1)] bool bDesktopsOnly)
+        {
+            uint hDesktop = 0;
+            char* szName = stackalloc char[260];
+            for (uint i = 0; NativeMethods.DMEnumDesktops(i, &hDesktop, szName) == 0; i++)
+            {
+                DesktopData desktopData = new DesktopData();
+                desktopData.m_hDesktop = hDesktop;
+                desktopData.strDesktopName = new string(szName);
+
+                DMDesktopInfo info;
+                if (NativeMethods.DMGetDesktopInfo(hDesktop, &info) == 0)
+                {
+                    desktopData.strWallpaper = new string(info.szWallpaper);
+                    desktopData.dwWallpaperMode = info.dwWallpaperMode;
+                    desktopData.m_bPerMonWallpaper = (info.bPerMonWallpaper != 0);
+                }
+
+                DMPerMonitorWallpaperData perMon;
+                if (desktopData.m_bPerMonWallpaper && NativeMethods.DMGetPerMonWallpapers(hDesktop, &perMon) == 0)
+                {
+                    for (uint n = 0; n < perMon.dwCount && n < DMPerMonitorWallpaperData.MAX_DISPLAYS; n++)
+                    {
+                        desktopData.m_strPerMonWallpaper.Add(new string(perMon.szWallpaper + n * 260));
+                    }
+                }
+
+                addDisplayData(desktopData);
+                this.Add(desktopData);
+            }
+
+            uint hCurrent = 0;
+            uint hDefault = 0;
+            NativeMethods.DMGetCurrentDesktop(&hCurrent);
+            NativeMethods.DMGetDefaultDesktop(&hDefault);
+            for (int i = 0; i < this.Count; i++)
+            {
+                if (this[i].m_hDesktop == hCurrent)
+                    m_iCurrentDeskIdx = i;
+                if (this[i].m_hDesktop == hDefault)
+                    m_iDefaultDeskIdx = i;
+            }
+
+            if (!bDesktopsOnly)
+            {
+                // AddDesktopWindowData finds this list through the GCHandle in the enumerator.
+                WinEnumerator winEnumerator;
+                NativeMethods.AllocDesktopDataHandle((msclr.DesktopDataHandle*)&winEnumerator, this);
+                try
+                {
+                    HWND__* hwnd = null;
+                    while ((hwnd = NativeMethods.FindWindowExW(null, hwnd, null, null)) != null)
+                    {
+                        NativeMethods.AddDesktopWindowData(hwnd, (long)&winEnumerator);
+                    }
+                }
+                finally
+                {
+                    NativeMethods.DestroyWindowEnumerator(&winEnumerator);
+                }
+            }
+        }
+
+        /// <summary>
+        /// One DisplayData per display, with the named grid rects of this desktop on it.
+        /// </summary>
+        private static unsafe void addDisplayData(DesktopData desktopData)
+        {
+            uint nDisplays = NativeMethods.NVGetNumDisplays();
+            for (int n = 0; n < nDisplays; n++)
+            {
+                DisplayRects rects;
+                DisplayNames names;
+                if (NativeMethods.NVGetDisplayRects(n, &rects, &names) != 0)
+                    continue;
+
+                DisplayData displayData = new DisplayData();
+                displayData.m_Rect = WindowData.toRect((tagRECT*)rects.rc);
+                displayData.m_WorkAreaRect = WindowData.toRect((tagRECT*)rects.rc + 1);
+                displayData.m_strMonitorName = new string(names.szName);
+                displayData.m_strShortMonName = new string(names.szName + DisplayNames.NAME_LEN);
+                displayData.m_dwMonGridID = rects.dwMonGridID;
+                displayData.m_GridData = new List<GridData>();
+
+                if (NativeMethods.DMGetGrids(desktopData.m_hDesktop, (uint)n, &rects, &names) == 0)
+                {
+                    for (uint g = 0; g < rects.dwCount && g < Nview.NVIEW_MAX_GRID_RECTS; g++)
+                    {
+                        GridData gridData = new GridData();
+                        gridData.m_Rect = WindowData.toRect((tagRECT*)rects.rc + g);
+                        gridData.m_strName = new string(names.szName + g * DisplayNames.NAME_LEN);
+                        displayData.m_GridData.Add(gridData);
+                    }
+                }
+                desktopData.m_DisplayDataList.Add(displayData);
+            }
+        }
+
         private void releaseResources()
         {
         }
 
         /// <summary>
-        /// A mask of 0xFFFFFFFF adds a separate WindowData to every desktop; otherwise the mask is
-        /// matched against desktop handles.
+        /// A mask of 0xFFFFFFFF adds a separate WindowData to every desktop; otherwise the window
+        /// is added to each desktop whose handle bit is in the mask.
         /// </summary>
         public unsafe void addWindowData(HWND__* hwnd, uint desktopMask)
         {
@@ -57,13 +159,10 @@ namespace Interop
                     while (itr.MoveNext())
                     {
                         DesktopData desktopData = itr.Current;
-                        // The mask is compared for equality with m_hDesktop, so the window is
-                        // added only to a desktop whose handle equals the mask; with no match it
-                        // is added nowhere.
-                        if (desktopData.m_hDesktop == desktopMask)
+                        // Desktop handles are single bits of the mask.
+                        if ((desktopData.m_hDesktop & desktopMask) != 0)
                         {
-                            // If several desktops share the handle they share this single
-                            // instance.
+                            // The desktops in the mask share this single instance.
                             desktopData.m_WindowDataVec.Add(ppWindowData);
                         }
                     }

@@ -29,7 +29,7 @@ namespace Interop
         /// </summary>
         public unsafe void remove()
         {
-            NativeMethods.HKRemove(hCommand);
+            NativeMethods.HKRemove((void*)hCommand);
         }
     }
 }

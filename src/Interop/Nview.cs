@@ -10,11 +10,7 @@ namespace Interop
         private const int DMS_DISABLED = 0;
         private const int DMS_ENABLED = 1;
 
-        /// <summary>
-        /// The trailing null character is part of the constant, so comparisons against plain
-        /// version strings fail unless it is stripped.
-        /// </summary>
-        public const string nViewFileVersion = "6.14.10.20075\0";
+        public const string nViewFileVersion = "6.14.10.20075";
 
         public static string NVIEW_NV_NVIEW32_API_DLL = "nView.dll";
         public static string NVIEW_NV_NVIEW32_HOOK_DLL = "nViewH.dll";
@@ -74,14 +70,12 @@ namespace Interop
 
         public static unsafe void RegisterNotificationWindow(IntPtr hwnd)
         {
-            // The handle is narrowed to 32 bits by ToInt32, which throws if the value does not
-            // fit.
-            NativeMethods.NVRegisterNotificationWindow(hwnd.ToInt32());
+            NativeMethods.NVRegisterNotificationWindow((HWND__*)hwnd.ToPointer());
         }
 
         public static unsafe void UnregisterNotificationWindow(IntPtr hwnd)
         {
-            NativeMethods.NVUnregisterNotificationWindow(hwnd.ToInt32());
+            NativeMethods.NVUnregisterNotificationWindow((HWND__*)hwnd.ToPointer());
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -128,17 +122,19 @@ namespace Interop
         }
 
 
-        /// <summary>
-        /// Always returns false and the setter ignores its value.
-        /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        public bool GetNoOffscreenOpening()
+        public unsafe bool GetNoOffscreenOpening()
         {
-            return (false);
+            uint dwValue = DMS_DISABLED;
+            NativeMethods.DMGetSetting(nviewLib.DM_SETTINGS.DMSII_NO_OFFSCREEN_OPENING, &dwValue);
+            return (dwValue == DMS_ENABLED);
         }
 
         public void SetNoOffscreenOpening([MarshalAs(UnmanagedType.U1)] bool bValue)
         {
+            int nFlag = (bValue == true) ? DMS_ENABLED : DMS_DISABLED;
+
+            NativeMethods.DMSetSetting(nviewLib.DM_SETTINGS.DMSII_NO_OFFSCREEN_OPENING, (uint)nFlag);
         }
 
         public static void showMonGridIDOverlay([MarshalAs(UnmanagedType.U1)] bool showGrids)

@@ -30,5 +30,17 @@ namespace Interop
 	        p.update();
 	        this.Add(p);
         }
+
+        /// <summary>
+        /// Dumps each window in list order.
+        /// </summary>
+        public void dump()
+        {
+            var iter = this.GetEnumerator();
+            while(iter.MoveNext())
+            {
+                iter.Current.dump();
+            }
+        }
     }
 }
