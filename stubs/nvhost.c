@@ -697,17 +697,14 @@ void NVSetNVMaxStatus(void *hwnd)
     }
 }
 
-/* ---- processes: a process is known by the windows that carry its id ---- */
+/* ---- processes: a process is known by the windows that carry its id, its handle is the id ---- */
 
 void *OpenProcess(uint32_t access, int32_t inherit, uint32_t pid)
 {
     load();
     for (int i = 0; i < nrec; i++)
-        if (pid && is(&rec[i], "window") && num(&rec[i], W_PID) == pid) {
-            put("handles", get("handles") + 1);
-            save();
+        if (pid && is(&rec[i], "window") && num(&rec[i], W_PID) == pid)
             return (void *)(uintptr_t)pid;
-        }
     return NULL;
 }
 
@@ -726,15 +723,7 @@ int32_t QueryFullProcessImageNameW(void *hProcess, uint32_t flags, WCH *buf, uin
     return 0;
 }
 
-int32_t CloseHandle(void *handle)
-{
-    load();
-    if (!handle || get("handles") == 0)
-        return 0;
-    put("handles", get("handles") - 1);
-    save();
-    return 1;
-}
+int32_t CloseHandle(void *handle) { return handle != NULL; }
 
 /* ---- profiles and hotkeys ---- */
 

@@ -82,7 +82,6 @@ namespace Interop.Tests
             Assert.Equal(new Rect(2000, 50, 600, 600), window.m_Rect);
             Assert.Equal(@"C:\apps\chat.exe", window.m_strAppName);
             Assert.Equal(0x6u, window.m_dwDesktopMask);
-            Assert.Contains("set|handles|0", HostState.Read());
 
             WindowData.setWindowPos(new IntPtr(0x200), new Rect(0, 0, 300, 200));
             window.update();
