@@ -192,11 +192,13 @@ static unsigned displayOf(Rec *w)
     unsigned best = 0;
     long most = 0;
     Rec *d;
-    for (unsigned i = 0; (d = nth("display", i)); i++)
-        if (overlap(rectOf(w, W_RECT), rectOf(d, 1)) > most) {
-            most = overlap(rectOf(w, W_RECT), rectOf(d, 1));
+    for (unsigned i = 0; (d = nth("display", i)); i++) {
+        long o = overlap(rectOf(w, W_RECT), rectOf(d, 1));
+        if (o > most) {
+            most = o;
             best = i;
         }
+    }
     return best;
 }
 
@@ -674,13 +676,17 @@ void NVMaxToOverlapGrid(void *hwnd)
     if (!w)
         return;
     unsigned display = displayOf(w);
+    unsigned long current = get("current");
     long most = -1;
-    for (int i = 0; i < nrec; i++)
-        if (is(&rec[i], "grid") && num(&rec[i], 1) == get("current") && num(&rec[i], 2) == display &&
-            overlap(rectOf(w, W_RECT), rectOf(&rec[i], 3)) > most) {
-            most = overlap(rectOf(w, W_RECT), rectOf(&rec[i], 3));
+    for (int i = 0; i < nrec; i++) {
+        if (!is(&rec[i], "grid") || num(&rec[i], 1) != current || num(&rec[i], 2) != display)
+            continue;
+        long o = overlap(rectOf(w, W_RECT), rectOf(&rec[i], 3));
+        if (o > most) {
+            most = o;
             best = &rec[i];
         }
+    }
     if (best) {
         setRect(w, W_RECT, rectOf(best, 3));
         save();
