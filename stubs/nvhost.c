@@ -396,7 +396,8 @@ uint32_t DMRemoveDesktop(uint32_t hDesktop)
     for (int i = nrec - 1; i >= 0; i--) {
         if (is(&rec[i], "grid") && num(&rec[i], 1) == hDesktop)
             drop(&rec[i]);
-        else if (is(&rec[i], "window") && (num(&rec[i], W_MASK) & hDesktop)) {
+        else if (is(&rec[i], "window") && (num(&rec[i], W_MASK) & hDesktop)
+                 && num(&rec[i], W_MASK) != 0xFFFFFFFF) {
             unsigned long mask = num(&rec[i], W_MASK) & ~(unsigned long)hDesktop;
             setf(&rec[i], W_MASK, "0x%lx", mask ? mask : get("default"));
         }

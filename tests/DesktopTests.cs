@@ -70,6 +70,7 @@ namespace Interop.Tests
             Assert.Equal(new[] { "Main", "Work" }, desktops.Select(d => d.strDesktopName));
             Assert.Equal(0, desktops.getCurrentDesktopIdx());
             Assert.Contains("200", Handles(desktops[1]));
+            Assert.All(desktops, d => Assert.True(d.m_WindowDataVec.Single(w => w.hwnd == new IntPtr(0x400)).m_bVisibleOnAll));
         }
 
         [Fact]
