@@ -131,7 +131,7 @@ static void drop(Rec *r)
     nrec--;
 }
 
-/* The idx-th record of a kind, or the record of a kind whose first value is the number key. */
+/* The idx-th record of a kind, or the record of a kind whose first value is the number or text key. */
 static Rec *nth(const char *kind, unsigned idx)
 {
     for (int i = 0; i < nrec; i++)
@@ -148,22 +148,31 @@ static Rec *byNum(const char *kind, unsigned long key)
     return NULL;
 }
 
-static Rec *win(void *hwnd) { return hwnd ? byNum("window", (uintptr_t)hwnd) : NULL; }
-
-/* "set|key|value" lines hold the switches and other single values. */
-static Rec *setting(const char *key)
+static Rec *byStr(const char *kind, const char *key)
 {
     for (int i = 0; i < nrec; i++)
-        if (is(&rec[i], "set") && strcmp(str(&rec[i], 1), key) == 0)
+        if (is(&rec[i], kind) && strcmp(str(&rec[i], 1), key) == 0)
             return &rec[i];
     return NULL;
 }
 
-static unsigned long get(const char *key) { return num(setting(key), 2); }
+static Rec *win(void *hwnd) { return hwnd ? byNum("window", (uintptr_t)hwnd) : NULL; }
+
+/* The first window line at index i or after it. */
+static Rec *winFrom(int i)
+{
+    for (; i < nrec; i++)
+        if (is(&rec[i], "window"))
+            return &rec[i];
+    return NULL;
+}
+
+/* "set|key|value" lines hold the switches and other single values. */
+static unsigned long get(const char *key) { return num(byStr("set", key), 2); }
 
 static void put(const char *key, unsigned long value)
 {
-    Rec *r = setting(key);
+    Rec *r = byStr("set", key);
     if (!r && (r = add("set")))
         setf(r, 1, "%s", key);
     if (r)
@@ -467,14 +476,10 @@ uint32_t DMGetGrids(uint32_t hDesktop, uint32_t display, DisplayRects *rects, Di
 void *FindWindowExW(void *parent, void *after, const WCH *cls, const WCH *title)
 {
     load();
-    int i = 0;
-    if (after)
-        for (; i < nrec && !(is(&rec[i], "window") && num(&rec[i], W_H) == (uintptr_t)after); i++)
-            ;
-    for (i += after ? 1 : 0; i < nrec; i++)
-        if (is(&rec[i], "window"))
-            return (void *)(uintptr_t)num(&rec[i], W_H);
-    return NULL;
+    Rec *w = win(after);
+    if (after && !w)
+        return NULL;
+    return (void *)(uintptr_t)num(winFrom(w ? w - rec + 1 : 0), W_H);
 }
 
 int32_t GetWindowRect(void *hwnd, RECT *rc)
@@ -577,9 +582,7 @@ void *GetWindow(void *hwnd, uint32_t cmd)
     if (cmd == 4) /* GW_OWNER */
         return (void *)(uintptr_t)num(w, W_OWNER);
     if (cmd == 2) /* GW_HWNDNEXT */
-        for (Rec *r = w + 1; r < rec + nrec; r++)
-            if (is(r, "window"))
-                return (void *)(uintptr_t)num(r, W_H);
+        return (void *)(uintptr_t)num(winFrom(w - rec + 1), W_H);
     return NULL;
 }
 
@@ -706,28 +709,30 @@ void NVSetNVMaxStatus(void *hwnd)
 
 /* ---- processes: a process is known by the windows that carry its id, its handle is the id ---- */
 
+static Rec *procWin(uintptr_t pid)
+{
+    for (int i = 0; i < nrec; i++)
+        if (pid && is(&rec[i], "window") && num(&rec[i], W_PID) == pid)
+            return &rec[i];
+    return NULL;
+}
+
 void *OpenProcess(uint32_t access, int32_t inherit, uint32_t pid)
 {
     load();
-    for (int i = 0; i < nrec; i++)
-        if (pid && is(&rec[i], "window") && num(&rec[i], W_PID) == pid)
-            return (void *)(uintptr_t)pid;
-    return NULL;
+    return procWin(pid) ? (void *)(uintptr_t)pid : NULL;
 }
 
 int32_t QueryFullProcessImageNameW(void *hProcess, uint32_t flags, WCH *buf, uint32_t *size)
 {
     load();
-    for (int i = 0; i < nrec; i++)
-        if (is(&rec[i], "window") && num(&rec[i], W_PID) == (uintptr_t)hProcess) {
-            uint32_t len = strlen(str(&rec[i], W_IMAGE));
-            if (len + 1 > *size)
-                return 0;
-            wput(buf, str(&rec[i], W_IMAGE), len + 1);
-            *size = len;
-            return 1;
-        }
-    return 0;
+    Rec *w = procWin((uintptr_t)hProcess);
+    uint32_t len = strlen(str(w, W_IMAGE));
+    if (!w || len + 1 > *size)
+        return 0;
+    wput(buf, str(w, W_IMAGE), len + 1);
+    *size = len;
+    return 1;
 }
 
 int32_t CloseHandle(void *handle) { return handle != NULL; }
@@ -747,12 +752,9 @@ uint32_t PMEnum(uint32_t idx, WCH *szName)
 uint32_t PMGetProfileInfoEx(const WCH *szName, PMProfileInfo *info)
 {
     char name[260];
-    Rec *p = NULL;
     load();
     nput(name, szName, sizeof name);
-    for (int i = 0; i < nrec && !p; i++)
-        if (is(&rec[i], "profile") && strcmp(str(&rec[i], 1), name) == 0)
-            p = &rec[i];
+    Rec *p = byStr("profile", name);
     if (!p)
         return 1;
     memset(info, 0, sizeof *info);
