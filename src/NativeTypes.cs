@@ -43,8 +43,8 @@ internal struct __std_exception_data
 }
 
 /// <summary>
-/// One-slot native holders: each holds one GCHandle value at offset 0, and src/Module1.2.cs casts
-/// pointers between them.
+/// One-slot native holders: each holds one GCHandle value at offset 0, and
+/// src/NativeMethods.Helpers.cs casts pointers between them.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
