@@ -15,25 +15,24 @@ internal unsafe partial class NativeMethods
     /// </summary>
     internal static unsafe int StringCbCopyW(char* pszDest, ulong cbDest, char* pszSrc)
     {
-        ulong num = cbDest >> 1;
-        int num2 = 0;
+        ulong cchDest = cbDest >> 1;
+        int hr = 0;
         // Returns E_INVALIDARG when the buffer is zero characters or larger than int.MaxValue
         // characters.
-        if (num == 0 || num > int.MaxValue)
+        if (cchDest == 0 || cchDest > int.MaxValue)
         {
-            num2 = -2147024809; // 0x80070057
+            hr = -2147024809; // 0x80070057
         }
-        int num3 = num2;
-        if (num2 >= 0)
+        if (hr >= 0)
         {
             // 2147483646 caps the source length the worker will read.
-            num3 = StringCopyWorker(pszDest, num, 0L, pszSrc, 2147483646uL);
+            hr = StringCopyWorker(pszDest, cchDest, 0L, pszSrc, 2147483646uL);
         }
-        else if (num > 0)
+        else if (cchDest > 0)
         {
             *pszDest = '\0';
         }
-        return num3;
+        return hr;
     }
 
     /// <summary>
@@ -168,7 +167,7 @@ internal unsafe partial class NativeMethods
     /// </summary>
     internal static unsafe void ReplaceDesktopDataList(msclr.DesktopDataHandle* _This, Interop.DesktopDataList _new_ptr)
     {
-        if ((object)ReadDesktopDataList((DesktopDataHandleRef*)_This) != (object)_new_ptr)
+        if (ReadDesktopDataList((DesktopDataHandleRef*)_This) != _new_ptr)
         {
             if (ReadDesktopDataList((DesktopDataHandleRef*)_This) != null)
             {
@@ -329,11 +328,11 @@ internal unsafe partial class NativeMethods
 
     internal static unsafe void ReplaceWindowDataList(msclr.WindowDataHandle* _This, Interop.WindowDataList _new_ptr)
     {
-        if ((object)ReadWindowDataTarget((WindowDataHandleRef*)_This) != (object)_new_ptr)
+        if (ReadWindowDataTarget((WindowDataHandleRef*)_This) != _new_ptr)
         {
             if (ReadWindowDataTarget((WindowDataHandleRef*)_This) != null)
             {
-                if ((object)ReadWindowDataTarget((WindowDataHandleRef*)_This) is IDisposable disposable)
+                if (ReadWindowDataTarget((WindowDataHandleRef*)_This) is IDisposable disposable)
                 {
                     disposable.Dispose();
                 }
@@ -382,9 +381,6 @@ internal unsafe partial class NativeMethods
     [SecuritySafeCritical]
     internal static unsafe int ExitCookieHandler(void* cookie)
     {
-        // Returns zero. The KeepAlive call has no effect on the outcome.
-        int maxValue = int.MaxValue;
-        GC.KeepAlive(maxValue);
         return 0;
     }
 
@@ -394,7 +390,7 @@ internal unsafe partial class NativeMethods
     {
         // Native init runs either on the first appdomain init, or once in the default domain when
         // native startup has not begun.
-        return IsInitialAppDomain() && !AppDomainInitialized || IsDefaultDomain() && !NativeInitialized && (int)__scrt_current_native_startup_state == 0;
+        return IsInitialAppDomain() && !AppDomainInitialized || IsDefaultDomain() && !NativeInitialized && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -439,7 +435,7 @@ internal unsafe partial class NativeMethods
     }
 
     [SecuritySafeCritical]
-    internal static unsafe void OnAppDomainInitFailed(LanguageSupport* This)
+    internal static unsafe void InitializeAppDomainStep(LanguageSupport* This)
     {
         WriteErrorMessage((ErrorMessageHandleRef*)This, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         InitializeDefaultAppDomain();
@@ -447,7 +443,7 @@ internal unsafe partial class NativeMethods
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void OnUnloadRegistrationFailed(LanguageSupport* This)
+    internal static unsafe void RegisterUnloadEventsStep(LanguageSupport* This)
     {
         WriteErrorMessage((ErrorMessageHandleRef*)This, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUninitializer(new EventHandler(OnProcessExit));
@@ -481,7 +477,7 @@ internal unsafe partial class NativeMethods
     [SecurityCritical]
     [PrePrepareMethod]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static void OnProcessExit(object A_0, EventArgs A_1)
+    internal static void OnProcessExit(object sender, EventArgs e)
     {
         // Acts only after an unload has been flagged, and at most once, through
         // Interlocked.Exchange on ExitHandled.
@@ -489,9 +485,9 @@ internal unsafe partial class NativeMethods
         {
             // The decrement happens before the callback. Only the caller that drops the count to
             // zero uninitializes the module.
-            bool result = Interlocked.Decrement(ref ModuleRefCount) == 0;
+            bool bLastRef = Interlocked.Decrement(ref ModuleRefCount) == 0;
             RunAppExitCallback();
-            if (result)
+            if (bLastRef)
             {
                 UninitializeModule();
             }
@@ -509,9 +505,9 @@ internal unsafe partial class NativeMethods
     {
         try
         {
-            bool result = Interlocked.Decrement(ref ModuleRefCount) == 0;
+            bool bLastRef = Interlocked.Decrement(ref ModuleRefCount) == 0;
             RunAppExitCallback();
-            if (result)
+            if (bLastRef)
             {
                 UninitializeModule();
             }
@@ -544,7 +540,7 @@ internal unsafe partial class NativeMethods
     [DebuggerStepThrough]
     internal static unsafe void LoadModuleOrFail(LanguageSupport* This)
     {
-        bool flag = false;
+        bool bIncremented = false;
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
@@ -552,21 +548,22 @@ internal unsafe partial class NativeMethods
             WriteErrorMessage((ErrorMessageHandleRef*)This, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             // The increment sits in a finally block inside a constrained region, so a thread abort
-            // cannot separate the increment from setting flag. The rollback then matches exactly.
+            // cannot separate the increment from setting bIncremented. The rollback then matches
+            // exactly.
             try
             {
             }
             finally
             {
                 Interlocked.Increment(ref ModuleRefCount);
-                flag = true;
+                bIncremented = true;
             }
             InitializeModule(This);
         }
         catch (Exception ex)
         {
             // Release only when the increment happened, to keep the refcount balanced.
-            if (flag)
+            if (bIncremented)
             {
                 ReleaseModuleLoad(This, ex);
             }
@@ -574,7 +571,7 @@ internal unsafe partial class NativeMethods
         }
         catch
         {
-            if (flag)
+            if (bIncremented)
             {
                 ReleaseModuleLoad(This, null);
             }
@@ -743,9 +740,8 @@ internal unsafe partial class NativeMethods
     [SecurityCritical]
     internal static unsafe int _initatexit_m()
     {
-        bool num = true;
         int result = 0;
-        if (BeginInitDepth() == num)
+        if (BeginInitDepth())
         {
             // Allocates 256 bytes, room for 32 eight-byte function pointers. The begin and end
             // pointers start equal, so the list is empty, and both are stored encoded.
@@ -761,10 +757,9 @@ internal unsafe partial class NativeMethods
     [DebuggerStepThrough]
     internal static unsafe int _initatexit_app_domain()
     {
-        bool num = true;
         // _initatexit_app_domain returns 1 even when BeginInitDepth fails, unlike _initatexit_m,
         // which returns 0 in that case.
-        if (BeginInitDepth() == num)
+        if (BeginInitDepth())
         {
             __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
             __onexitend_app_domain = __onexitbegin_app_domain;
@@ -837,10 +832,10 @@ internal unsafe partial class NativeMethods
     {
         if (ShouldRunNativeInit())
         {
-            OnAppDomainInitFailed(This);
+            InitializeAppDomainStep(This);
             AppDomainInitialized = true;
         }
-        OnUnloadRegistrationFailed(This);
+        RegisterUnloadEventsStep(This);
         UnloadPending = 1;
         StartupComplete = true;
     }
