@@ -309,8 +309,7 @@ internal unsafe partial class NativeMethods
     internal static extern unsafe uint NViewUserInterfaceSetting(uint p0, uint p1, uint* p2);
 
     /// <summary>
-    /// p1 is the size of the destination buffer. Check how the callers pass it, in characters or in
-    /// bytes.
+    /// p1 is the size of the destination buffer.
     /// </summary>
     [DllImport("nvapi64.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true, ExactSpelling = true, PreserveSig = true)]
     [SuppressUnmanagedCodeSecurity]
